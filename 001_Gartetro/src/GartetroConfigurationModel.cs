@@ -6,7 +6,8 @@ namespace Gartetro
     public enum StatusBarContentStyle
     {
         Light,
-        Dark
+        Dark,
+        Default
     }
 
     /// <summary>

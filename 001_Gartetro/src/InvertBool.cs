@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Xamarin.Forms;
 
-namespace Gartetro
+namespace Gartetro.Converters
 {
     /// <summary>
     /// Both directions negate. A null or non-bool value throws on unboxing.

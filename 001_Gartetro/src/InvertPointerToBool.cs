@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Xamarin.Forms;
 
-namespace Gartetro
+namespace Gartetro.Converters
 {
     /// <summary>
     /// True only when the bound value is null. Binding back throws, so use one-way bindings.

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Xamarin.Forms;
 
-namespace Gartetro
+namespace Gartetro.Converters
 {
     /// <summary>
     /// True for any non-null value, including an empty string or zero. ConvertBack throws, so use

@@ -47,7 +47,7 @@ namespace Gartetro {
             // VersionNumber stays null when disabled; the labels bound through PointerToBool then
             // stay hidden.
             if (configuration.ShowVersionNumber) {
-                VersionNumber = $"{global::Gartetro.Utils.AppUtility.AppInfo.AppVersion} ({global::Gartetro.Utils.AppUtility.AppInfo.AppBuild})";
+                VersionNumber = $"{(global::Gartetro.Utils.AppUtility.AppInfo.AppVersion)} ({(global::Gartetro.Utils.AppUtility.AppInfo.AppBuild)})";
             }
 
             global::Gartetro.Core.ApplicationEvents applicationEvents = GartetroApplication.Current.ApplicationEvents;

@@ -1,11 +1,9 @@
 using Gartetro.Handler;
-using Gartetro.Interface;
 using Gartetro.Models;
 using Gartetro.Models.JavascriptModels;
 using Gartetro.Models.Enums;
 using Gartetro.Resources;
 using Gartetro.Utils;
-using Gartetro.Views;
 using Xamarin.Forms;
 
 namespace Gartetro.Core

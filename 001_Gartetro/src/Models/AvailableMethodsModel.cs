@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Gartetro.Core;
-using Gartetro.Core.Utils;
 
 namespace Gartetro.Models
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Gartetro.Core.Utils;
 
 namespace Gartetro.Models
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using Gartetro.Core.Utils;
 
 namespace Gartetro.Models
 {

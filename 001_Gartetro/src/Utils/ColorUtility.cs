@@ -10,7 +10,7 @@ namespace Gartetro.Utils
         /// Returns defaultColor for null or blank input, any length other than 3 or 6 digits, or a
         /// parse failure.
         /// </summary>
-        public static Color GetColorFromHex(string hexColor, Color defaultColor)
+        public static Color GetColorFromHex(this string hexColor, Color defaultColor)
         {
             if (!string.IsNullOrWhiteSpace(hexColor))
             {
@@ -55,7 +55,7 @@ namespace Gartetro.Utils
             return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", alpha, red, green, blue);
         }
 
-        public static Color GetColorFromStatusBarContentStyle(StatusBarContentStyle statusBarContentStyle)
+        public static Color GetColorFromStatusBarContentStyle(this StatusBarContentStyle statusBarContentStyle)
         {
             switch (statusBarContentStyle)
             {
@@ -73,7 +73,7 @@ namespace Gartetro.Utils
             }
         }
 
-        public static void SetStatusBarBackground(Color color, ApplicationConfiguration config)
+        public static void SetStatusBarBackground(this Color color, ApplicationConfiguration config)
         {
             try
             {
@@ -85,7 +85,7 @@ namespace Gartetro.Utils
             catch (System.Exception ex) { Crashes.TrackError(ex); }
         }
 
-        public static void SetStatusBarText(Color color, ApplicationConfiguration config)
+        public static void SetStatusBarText(this Color color, ApplicationConfiguration config)
         {
             // Exceptions are not caught here.
             DependencyService.Get<IAppVisuals>().SetStatusBarText(color, config);

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Gartetro.Models;
-using Gartetro.Views.Controls;
 using Microsoft.AppCenter.Crashes;
 
 namespace Gartetro.Utils

@@ -16,7 +16,7 @@ namespace Gartetro.XamlExtensions
     public class TranslateExtension : IMarkupExtension
     {
         readonly CultureInfo ci;
-        const string ResourceId = "UsingResxLocalization.Resx.Resources.AppResources";
+        const string ResourceId = "Gartetro.Resources.AppResources";
 
         public string Text { get; set; }
 

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using Gartetro.Core.Utils;
 
 namespace Gartetro.Models.JavascriptModels
 {

@@ -1,5 +1,7 @@
 using Gartetro.Core.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyteDex.Droid.PlatformConstants))]
+
 namespace SyteDex.Droid
 {
     /// <summary>

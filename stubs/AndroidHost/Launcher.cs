@@ -1,0 +1,140 @@
+// Stand-in for the phone's launcher and screen: installs the app found beside this program,
+// launches it as Android does from the manifest, takes one typed command a job and tells what the
+// screen shows. The tests drive the app through this class too.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Android.App;
+using Android.Host;
+using GarbeVia;
+using Gartetro;
+using Xamarin.Forms;
+
+namespace AndroidHost
+{
+    public class Launcher
+    {
+        public AndroidDevice Device { get; }
+
+        /// <summary>
+        /// Installs the app: the assembly beside this program that holds the launcher activity.
+        /// </summary>
+        public Launcher(string assetsDirectory = null)
+        {
+            Assembly app = Directory.GetFiles(AppContext.BaseDirectory, "*.dll")
+                .Select(LoadOrNull)
+                .First(a => a != null && a.GetReferencedAssemblies().Any(r => r.Name == "Android") &&
+                            SafeTypes(a).Any(t => t.GetCustomAttributes<ActivityAttribute>().Any(x => x.MainLauncher)));
+            Device = new AndroidDevice(app, assetsDirectory);
+        }
+
+        public WebPage Page => GartetroApplication.Current?.MainPage as WebPage;
+
+        public FastWebView WebView => Page?.FindByName<FastWebView>("WebView");
+
+        public void Launch(string link = null)
+        {
+            Device.Launch(link);
+        }
+
+        /// <summary>
+        /// Runs one command and returns what it prints; "quit" returns null.
+        /// </summary>
+        public string Run(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            string argument = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts.FirstOrDefault())
+            {
+                case null:
+                case "screen":
+                    break;
+                case "link":
+                    Device.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView, Android.Net.Uri.Parse(argument)) { Component = Device.Activity.GetType() });
+                    break;
+                case "pause":
+                    Device.Pause();
+                    break;
+                case "resume":
+                    Device.Resume();
+                    break;
+                case "quit":
+                    return null;
+                default:
+                    return $"unknown command: {parts[0]}";
+            }
+            Device.MainLooper.RunPending();
+            return Screen();
+        }
+
+        /// <summary>
+        /// What the screen shows now.
+        /// </summary>
+        public string Screen()
+        {
+            var screen = new StringBuilder();
+            WebPage page = Page;
+            FastWebView webView = WebView;
+            Activity activity = Device.Activity;
+
+            if (page.Navigation.ModalStack.Any())
+            {
+                screen.AppendLine($"modal: {page.Navigation.ModalStack.Last().GetType().Name}");
+            }
+            if (page.IsWebviewVisible)
+            {
+                screen.AppendLine($"web view: {webView.Uri}");
+                screen.AppendLine($"content: {(webView.HasContent ? "shown" : "hidden")}");
+                if (!webView.HasContent && webView.IsLoading)
+                {
+                    screen.AppendLine($"loading: {(webView.ShowLoadingMessage ? webView.LoadingMessage : "")}");
+                }
+                if (!webView.HasContent && webView.Error != null)
+                {
+                    screen.AppendLine($"error: {webView.Error} [try to reload]");
+                }
+            }
+            else
+            {
+                screen.AppendLine($"maintenance: {page.PageMessage}{(page.IsPageLoading ? " (loading)" : "")}");
+            }
+            if (page.ShowPoweredBy && (!page.IsWebviewVisible || !webView.HasContent))
+            {
+                screen.AppendLine("label: Powered by Gartetro");
+            }
+            if (page.VersionNumber != null && (!page.IsWebviewVisible || !webView.HasContent))
+            {
+                screen.AppendLine($"label: {page.VersionNumber}");
+            }
+            screen.AppendLine($"status bar: {activity.Window.StatusBarColor}, {((activity.Window.DecorView.SystemUiVisibility & Android.Views.SystemUiFlags.LightStatusBar) != 0 ? "dark" : "light")} content");
+            screen.AppendLine($"orientation: {activity.RequestedOrientation}");
+            return screen.ToString().TrimEnd();
+        }
+
+        private static Assembly LoadOrNull(string path)
+        {
+            try
+            {
+                return Assembly.LoadFrom(path);
+            }
+            catch (BadImageFormatException)
+            {
+                return null;
+            }
+        }
+
+        private static Type[] SafeTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException)
+            {
+                return new Type[0];
+            }
+        }
+    }
+}

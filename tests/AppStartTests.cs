@@ -1,0 +1,125 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Gartetro.Models.Enums;
+using Gartetro.Resources;
+using Gartetro.Utils;
+using Xamarin.Forms;
+using Xunit;
+using ZXing;
+using ZXing.Net.Mobile.Forms;
+
+namespace Gartetro.Tests
+{
+    public class AppStartTests
+    {
+        [Fact]
+        public void LaunchShowsTheWebPageAtTheConfiguredAddressWithTheManifestVersion()
+        {
+            var launcher = TestApp.Launch();
+
+            string screen = launcher.Run("screen");
+
+            Assert.Contains("web view: https://sample-store.gartetroapp.net/", screen);
+            Assert.Contains("label: 1.0.0 (1)", screen);
+            Assert.Contains("label: Powered by Gartetro", screen);
+        }
+
+        [Fact]
+        public void StartupDeepLinkIsTheFirstAddressOnlyOnTheAppDomain()
+        {
+            var defaultUri = new Uri("https://sample-store.gartetroapp.net/");
+
+            TestApp.Launch("https://sample-store.gartetroapp.net/orders/7");
+            Assert.Equal("https://sample-store.gartetroapp.net/orders/7", GartetroApplication.Current.ApplicationEvents.GetStartupUri(defaultUri).AbsoluteUri);
+            Assert.Equal(defaultUri, GartetroApplication.Current.ApplicationEvents.GetStartupUri(defaultUri));
+
+            TestApp.Launch("https://elsewhere.example/orders/7");
+            Assert.Equal(defaultUri, GartetroApplication.Current.ApplicationEvents.GetStartupUri(defaultUri));
+        }
+
+        [Fact]
+        public void LocaleFallsBackToTheConfiguredLanguage()
+        {
+            var launcher = TestApp.Install();
+            launcher.Device.Locale = new Java.Util.Locale("de", "DE");
+            launcher.Launch();
+
+            Assert.Equal("en", AppResources.Culture.Name);
+            Assert.Equal("Cancel", AppResources.BARCODE_CANCEL);
+            Assert.NotEmpty(LocaleUtility.GetListValue(AppResources.LOADING_MESSAGES));
+        }
+
+        [Fact]
+        public void MaintenanceOverlaySwitchesInAndOut()
+        {
+            var launcher = TestApp.Launch();
+
+            GartetroApplication.Current.ApplicationEvents.ToogleWebview(false, "Down for maintenance", true);
+            Assert.Contains("maintenance: Down for maintenance (loading)", launcher.Run("screen"));
+
+            GartetroApplication.Current.ApplicationEvents.ToogleWebview(true, null, false);
+            string screen = launcher.Run("screen");
+            Assert.DoesNotContain("maintenance", screen);
+            Assert.Contains("web view:", screen);
+        }
+
+        [Fact]
+        public void ScannerDecodesAnAllowedFormatAndCancelCloses()
+        {
+            var launcher = TestApp.Launch();
+            var scanner = ScannerUtility.CreateBarcodeScanner(new[] { "code_128_reader" });
+            string scanned = null;
+            scanner.OnScanResult += (s, result) => scanned = result.Text;
+            scanner.Show();
+            launcher.Run("screen");
+
+            var scannerPage = (ZXingScannerPage)((NavigationPage)launcher.Page.Navigation.ModalStack.Single()).CurrentPage;
+            Assert.Null(scannerPage.ProcessFrame(Frame(BarcodeFormat.QR_CODE, "not allowed"), 300, 300));
+            Assert.NotNull(scannerPage.ProcessFrame(Frame(BarcodeFormat.CODE_128, "SKU-42"), 300, 300));
+            launcher.Run("screen");
+
+            Assert.Equal("SKU-42", scanned);
+            Assert.Empty(launcher.Page.Navigation.ModalStack);
+
+            var cancelled = ScannerUtility.CreateBarcodeScanner();
+            bool wasCancelled = false;
+            cancelled.OnCancelled += (s, e) => wasCancelled = true;
+            cancelled.Show();
+            launcher.Run("screen");
+            var page = (NavigationPage)launcher.Page.Navigation.ModalStack.Single();
+            ((IMenuItemController)page.ToolbarItems.Single(i => i.Text == "Cancel")).Activate();
+            launcher.Run("screen");
+
+            Assert.True(wasCancelled);
+            Assert.Empty(launcher.Page.Navigation.ModalStack);
+        }
+
+        [Fact]
+        public void SecureDeviceTokenNeedsASecuredDevice()
+        {
+            var launcher = TestApp.Launch();
+
+            Assert.Null(LocalAuthenticationService.GetSecureDeviceToken());
+            launcher.Device.IsDeviceSecure = true;
+            Assert.NotEmpty(LocalAuthenticationService.GetSecureDeviceToken());
+        }
+
+        [Fact]
+        public void VersionComparesAgainstTheManifestVersion()
+        {
+            TestApp.Launch();
+
+            Assert.Equal(AppVersionCompareState.Same, AppUtility.CompareWithAppVersion("1.0"));
+            Assert.Equal(AppVersionCompareState.Ahead, AppUtility.CompareWithAppVersion("1.0.1"));
+            Assert.Equal(AppVersionCompareState.Behind, AppUtility.CompareWithAppVersion("0.10.5"));
+            Assert.Contains("GartetroApp/1.0.0; net.gartetroapp.sytedex", AppUtility.PartialUserAgent);
+        }
+
+        private static byte[] Frame(BarcodeFormat format, string text)
+        {
+            var writer = new BarcodeWriterPixelData { Format = format, Options = new ZXing.Common.EncodingOptions { Width = 300, Height = 300 } };
+            return writer.Write(text).Pixels;
+        }
+    }
+}

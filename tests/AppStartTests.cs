@@ -22,20 +22,24 @@ namespace Gartetro.Tests
 
             Assert.Contains("web view: https://sample-store.gartetroapp.net/", screen);
             Assert.Contains("label: 1.0.0 (1)", screen);
-            Assert.Contains("label: Powered by Gartetro", screen);
+
+            launcher.WebView.SetIsLoading(true);
+            string message = launcher.Screen().Split('\n').Single(l => l.StartsWith("loading: ")).Substring(9);
+            Assert.Contains(message, LocaleUtility.GetListValue(AppResources.LOADING_MESSAGES));
+            Assert.Contains("label: Powered by Gartetro", launcher.Screen());
         }
 
         [Fact]
         public void StartupDeepLinkIsTheFirstAddressOnlyOnTheAppDomain()
         {
-            var defaultUri = new Uri("https://sample-store.gartetroapp.net/");
+            var launcher = TestApp.Launch("https://sample-store.gartetroapp.net/orders/7");
+            Assert.Equal("https://sample-store.gartetroapp.net/orders/7", launcher.NativeWebView.Url);
 
-            TestApp.Launch("https://sample-store.gartetroapp.net/orders/7");
-            Assert.Equal("https://sample-store.gartetroapp.net/orders/7", GartetroApplication.Current.ApplicationEvents.GetStartupUri(defaultUri).AbsoluteUri);
-            Assert.Equal(defaultUri, GartetroApplication.Current.ApplicationEvents.GetStartupUri(defaultUri));
+            launcher.Run("link https://sample-store.gartetroapp.net/cart");
+            Assert.Equal("https://sample-store.gartetroapp.net/cart", launcher.NativeWebView.Url);
 
-            TestApp.Launch("https://elsewhere.example/orders/7");
-            Assert.Equal(defaultUri, GartetroApplication.Current.ApplicationEvents.GetStartupUri(defaultUri));
+            launcher = TestApp.Launch("https://elsewhere.example/orders/7");
+            Assert.Equal("https://sample-store.gartetroapp.net/", launcher.NativeWebView.Url);
         }
 
         [Fact]
@@ -56,7 +60,9 @@ namespace Gartetro.Tests
             var launcher = TestApp.Launch();
 
             GartetroApplication.Current.ApplicationEvents.ToogleWebview(false, "Down for maintenance", true);
-            Assert.Contains("maintenance: Down for maintenance (loading)", launcher.Run("screen"));
+            string overlay = launcher.Run("screen");
+            Assert.Contains("maintenance: Down for maintenance (loading)", overlay);
+            Assert.Contains("label: Powered by Gartetro", overlay);
 
             GartetroApplication.Current.ApplicationEvents.ToogleWebview(true, null, false);
             string screen = launcher.Run("screen");

@@ -147,6 +147,27 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>
+    /// A native view shown in a Xamarin.Forms layout.
+    /// </summary>
+    public class NativeViewWrapper : View
+    {
+        public NativeViewWrapper(global::Android.Views.View nativeView)
+        {
+            NativeView = nativeView;
+        }
+
+        public global::Android.Views.View NativeView { get; }
+    }
+
+    public static class LayoutExtensions
+    {
+        public static View ToView(this global::Android.Views.View view)
+        {
+            return new NativeViewWrapper(view);
+        }
+    }
+
     public class SystemResourcesProvider : ISystemResourcesProvider
     {
         public IResourceDictionary GetSystemResources()

@@ -3,9 +3,11 @@
 // screen shows. The tests drive the app through this class too.
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Host;
 using GarbeVia;
@@ -34,6 +36,8 @@ namespace AndroidHost
 
         public FastWebView WebView => Page?.FindByName<FastWebView>("WebView");
 
+        public Android.Webkit.WebView NativeWebView => WebView?.GetNativeControl?.Invoke() as Android.Webkit.WebView;
+
         public void Launch(string link = null)
         {
             Device.Launch(link);
@@ -53,6 +57,29 @@ namespace AndroidHost
                     break;
                 case "link":
                     Device.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView, Android.Net.Uri.Parse(argument)) { Component = Device.Activity.GetType() });
+                    break;
+                case "tap":
+                    NativeWebView.Tap(argument);
+                    break;
+                case "js":
+                    string[] call = argument.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                    string result = (string)NativeWebView.CallJavascriptInterface(NativeWebView.JavascriptInterfaces.Keys.Single(), "invoke", call[0], call[1], call.Length > 2 ? call[2] : null);
+                    Device.MainLooper.RunPending();
+                    return $"result: {result ?? "undefined"}\n{Screen()}";
+                case "back":
+                    if (!Page.SendBackButtonPressed())
+                    {
+                        Device.Pause();
+                    }
+                    break;
+                case "button":
+                    ((IButtonController)Descendants(Page).OfType<Button>().First(b => b.Text == argument)).SendClicked();
+                    break;
+                case "fullscreen":
+                    NativeWebView.ShowCustomView();
+                    break;
+                case "exitfullscreen":
+                    NativeWebView.HideCustomView();
                     break;
                 case "pause":
                     Device.Pause();
@@ -85,8 +112,10 @@ namespace AndroidHost
             }
             if (page.IsWebviewVisible)
             {
-                screen.AppendLine($"web view: {webView.Uri}");
-                screen.AppendLine($"content: {(webView.HasContent ? "shown" : "hidden")}");
+                Android.Webkit.WebView nativeWebView = NativeWebView;
+                screen.AppendLine($"web view: {nativeWebView?.Url ?? webView.Uri.AbsoluteUri}");
+                string title = Regex.Match(nativeWebView?.Content ?? "", "<title>(.*?)</title>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Groups[1].Value;
+                screen.AppendLine($"content: {(webView.HasContent ? $"shown {title}".TrimEnd() : "hidden")}");
                 if (!webView.HasContent && webView.IsLoading)
                 {
                     screen.AppendLine($"loading: {(webView.ShowLoadingMessage ? webView.LoadingMessage : "")}");
@@ -100,17 +129,32 @@ namespace AndroidHost
             {
                 screen.AppendLine($"maintenance: {page.PageMessage}{(page.IsPageLoading ? " (loading)" : "")}");
             }
-            if (page.ShowPoweredBy && (!page.IsWebviewVisible || !webView.HasContent))
+            // The loading panel and the overlay show both labels; the error panel shows the version.
+            bool loadingPanel = !page.IsWebviewVisible || (!webView.HasContent && webView.IsLoading);
+            if (page.ShowPoweredBy && loadingPanel)
             {
                 screen.AppendLine("label: Powered by Gartetro");
             }
-            if (page.VersionNumber != null && (!page.IsWebviewVisible || !webView.HasContent))
+            if (page.VersionNumber != null && (loadingPanel || (!webView.HasContent && webView.Error != null)))
             {
                 screen.AppendLine($"label: {page.VersionNumber}");
+            }
+            foreach (string script in NativeWebView?.Scripts ?? Enumerable.Empty<string>())
+            {
+                screen.AppendLine($"page script: {script}");
+            }
+            foreach (var intent in Device.StartedIntents.Where(i => i.Component == null))
+            {
+                screen.AppendLine(intent.Type == null ? $"browser: {intent.DataString}" : $"opened file: {intent.DataString} ({intent.Type})");
             }
             screen.AppendLine($"status bar: {activity.Window.StatusBarColor}, {((activity.Window.DecorView.SystemUiVisibility & Android.Views.SystemUiFlags.LightStatusBar) != 0 ? "dark" : "light")} content");
             screen.AppendLine($"orientation: {activity.RequestedOrientation}");
             return screen.ToString().TrimEnd();
+        }
+
+        private static IEnumerable<Element> Descendants(Element element)
+        {
+            return ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
         }
 
         private static Assembly LoadOrNull(string path)

@@ -246,7 +246,7 @@ namespace GarbeVia
 
 		private static async Task DefaultExitAsync()
         {
-			if (GartetroApplication.Current.MainPage.Navigation.NavigationStack.Count >= 1)
+			if (GartetroApplication.Current.MainPage.Navigation.ModalStack.Count >= 1)
             {
 				await GartetroApplication.Current.MainPage.Navigation.PopModalAsync(false);
             }

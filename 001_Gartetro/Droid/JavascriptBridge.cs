@@ -43,7 +43,7 @@ namespace Gartetro.Droid
             JToken token = string.IsNullOrWhiteSpace(jsonArguments) ? new JArray() : JToken.Parse(jsonArguments);
             JArray arguments = token as JArray ?? new JArray(token);
             object[] values = methodInfo.GetParameters()
-                .Select((parameter, i) => i < arguments.Count ? arguments[i].ToObject(parameter.ParameterType) : parameter.DefaultValue)
+                .Select((parameter, i) => i < arguments.Count ? arguments[i].ToObject(parameter.ParameterType) : (parameter.HasDefaultValue ? parameter.DefaultValue : null))
                 .ToArray();
 
             object result = methodInfo.Invoke(_sharedInterface, values);

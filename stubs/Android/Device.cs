@@ -99,6 +99,35 @@ namespace Android.Host
         }
 
         /// <summary>
+        /// Firebase delivers a message, or a new token, to the app's service for that event.
+        /// </summary>
+        public void DeliverFirebaseMessage(Firebase.Messaging.RemoteMessage message)
+        {
+            var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(FindService("com.google.firebase.MESSAGING_EVENT"));
+            service.OnMessageReceived(message);
+            MainLooper.RunPending();
+        }
+
+        public void IssueFirebaseToken(string token)
+        {
+            FirebaseToken = token;
+            var service = (Firebase.Iid.FirebaseInstanceIdService)Activator.CreateInstance(FindService("com.google.firebase.INSTANCE_ID_EVENT"));
+            service.OnTokenRefresh();
+            MainLooper.RunPending();
+        }
+
+        /// <summary>
+        /// The user taps the newest notification, which goes away as it opens its intent.
+        /// </summary>
+        public void TapNotification()
+        {
+            int id = Notifications.Keys.Max();
+            Notification notification = Notifications[id];
+            Notifications.Remove(id);
+            notification.ContentIntent.Send();
+        }
+
+        /// <summary>
         /// The user leaves the app for the home screen, or comes back to it.
         /// </summary>
         public void Pause() => Activity.Pause();

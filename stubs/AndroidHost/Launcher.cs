@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using Android.App;
 using Android.Host;
 using GarbeVia;
+using Plugin.Badge;
 using Gartetro;
 using Xamarin.Forms;
 
@@ -81,6 +82,22 @@ namespace AndroidHost
                 case "exitfullscreen":
                     NativeWebView.HideCustomView();
                     break;
+                case "push":
+                    var data = Regex.Matches(argument, "(\\w+)=(\"[^\"]*\"|\\S+)").Cast<Match>()
+                        .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value.Trim('"'));
+                    string Take(string key)
+                    {
+                        data.Remove(key, out string value);
+                        return value;
+                    }
+                    Device.DeliverFirebaseMessage(new Firebase.Messaging.RemoteMessage(Take("id") ?? Guid.NewGuid().ToString(), data, Take("title"), Take("body")));
+                    break;
+                case "token":
+                    Device.IssueFirebaseToken(argument);
+                    break;
+                case "tapnotification":
+                    Device.TapNotification();
+                    break;
                 case "pause":
                     Device.Pause();
                     break;
@@ -146,6 +163,14 @@ namespace AndroidHost
             foreach (var intent in Device.StartedIntents.Where(i => i.Component == null))
             {
                 screen.AppendLine(intent.Type == null ? $"browser: {intent.DataString}" : $"opened file: {intent.DataString} ({intent.Type})");
+            }
+            foreach (var notification in Device.Notifications.OrderBy(n => n.Key).Select(n => n.Value))
+            {
+                screen.AppendLine($"notification: {notification.ContentTitle}: {notification.ContentText} (icon {notification.SmallIcon})");
+            }
+            if (CrossBadge.Current.Count > 0)
+            {
+                screen.AppendLine($"badge: {CrossBadge.Current.Count}");
             }
             screen.AppendLine($"status bar: {activity.Window.StatusBarColor}, {((activity.Window.DecorView.SystemUiVisibility & Android.Views.SystemUiFlags.LightStatusBar) != 0 ? "dark" : "light")} content");
             screen.AppendLine($"orientation: {activity.RequestedOrientation}");

@@ -1,9 +1,11 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using Gartetro.Handler;
 using Gartetro.Models.Enums;
 using Gartetro.Resources;
 using Gartetro.Utils;
+using Gartetro.XamlExtensions;
 using Xamarin.Forms;
 using Xunit;
 using ZXing;
@@ -50,8 +52,14 @@ namespace Gartetro.Tests
             launcher.Launch();
 
             Assert.Equal("en", AppResources.Culture.Name);
-            Assert.Equal("Cancel", AppResources.BARCODE_CANCEL);
-            Assert.NotEmpty(LocaleUtility.GetListValue(AppResources.LOADING_MESSAGES));
+            Assert.Equal("Cancel", new TranslateExtension { Text = "BARCODE_CANCEL" }.ProvideValue(null));
+            Assert.Equal("NO_SUCH_KEY", new TranslateExtension { Text = "NO_SUCH_KEY" }.ProvideValue(null));
+
+            launcher = TestApp.Install();
+            launcher.Device.Locale = new Java.Util.Locale("da", "DK");
+            launcher.Launch();
+            Assert.Equal("da-DK", AppResources.Culture.Name);
+            Assert.Equal("da-DK", CultureInfo.CurrentUICulture.Name);
         }
 
         [Fact]
@@ -114,12 +122,19 @@ namespace Gartetro.Tests
         [Fact]
         public void VersionComparesAgainstTheManifestVersion()
         {
-            TestApp.Launch();
+            var launcher = TestApp.Launch();
 
             Assert.Equal(AppVersionCompareState.Same, AppUtility.CompareWithAppVersion("1.0"));
             Assert.Equal(AppVersionCompareState.Ahead, AppUtility.CompareWithAppVersion("1.0.1"));
             Assert.Equal(AppVersionCompareState.Behind, AppUtility.CompareWithAppVersion("0.10.5"));
             Assert.Contains("GartetroApp/1.0.0; net.gartetroapp.sytedex", AppUtility.PartialUserAgent);
+            Assert.EndsWith(AppUtility.PartialUserAgent, launcher.NativeWebView.Settings.UserAgentString);
+
+            Assert.Null(AppHandler.GetLastAppVersion());
+            AppHandler.SaveLastAppVersion("1.0.0");
+            Assert.Equal("1.0.0", AppHandler.GetLastAppVersion());
+            AppHandler.SaveLastAppVersion(null);
+            Assert.Null(AppHandler.GetLastAppVersion());
         }
 
         private static byte[] Frame(BarcodeFormat format, string text)

@@ -139,7 +139,7 @@ namespace Android.Host
         /// </summary>
         public void Launch(string link = null)
         {
-            StartActivity(new Intent(Intent.ActionView, link == null ? null : Android.Net.Uri.Parse(link)) { Component = FindActivity(a => a.MainLauncher) });
+            StartActivity(new Intent(link == null ? Intent.ActionMain : Intent.ActionView, link == null ? null : Android.Net.Uri.Parse(link)) { Component = FindActivity(a => a.MainLauncher) });
         }
     }
 

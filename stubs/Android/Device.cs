@@ -95,7 +95,6 @@ namespace Android.Host
                 Activity.NewIntent(intent);
             }
             Activity.Resume();
-            MainLooper.RunPending();
         }
 
         /// <summary>
@@ -105,7 +104,6 @@ namespace Android.Host
         {
             var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(FindService("com.google.firebase.MESSAGING_EVENT"));
             service.OnMessageReceived(message);
-            MainLooper.RunPending();
         }
 
         public void IssueFirebaseToken(string token)
@@ -113,7 +111,6 @@ namespace Android.Host
             FirebaseToken = token;
             var service = (Firebase.Iid.FirebaseInstanceIdService)Activator.CreateInstance(FindService("com.google.firebase.INSTANCE_ID_EVENT"));
             service.OnTokenRefresh();
-            MainLooper.RunPending();
         }
 
         /// <summary>
@@ -135,11 +132,13 @@ namespace Android.Host
         public void Resume() => Activity.Resume();
 
         /// <summary>
-        /// Opens the launcher activity, with an address when a link opens the app.
+        /// Opens the launcher activity, with an address when a link opens the app, and runs the
+        /// main thread until the app has laid itself out.
         /// </summary>
         public void Launch(string link = null)
         {
             StartActivity(new Intent(link == null ? Intent.ActionMain : Intent.ActionView, link == null ? null : Android.Net.Uri.Parse(link)) { Component = FindActivity(a => a.MainLauncher) });
+            MainLooper.RunPending();
         }
     }
 

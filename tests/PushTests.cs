@@ -68,6 +68,10 @@ namespace Gartetro.Tests
 
                 launcher.Run("token new-token");
                 Assert.Equal("NativeBridgeCallback({\"token\":\"new-token\",\"firebaseProjectId\":\"sytedex-test\"});", PageScripts(launcher).Single());
+
+                launcher.Run("js push TogglePush [false]");
+                launcher.Run("token T3");
+                Assert.Single(PageScripts(launcher));
             }
         }
     }

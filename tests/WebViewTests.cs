@@ -103,6 +103,7 @@ namespace Gartetro.Tests
                 Assert.Equal(7, CrossBadge.Current.Count);
                 launcher.Run("js push TogglePush [false]");
                 Assert.Equal(0, CrossBadge.Current.Count);
+                Assert.False(UserHandler.AllowPush);
 
                 launcher.Run("js user IsLoggedOut");
                 Assert.False(UserHandler.IsLoggedIn);

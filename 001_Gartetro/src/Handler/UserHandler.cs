@@ -40,14 +40,7 @@ namespace Gartetro.Handler
 
         public static void TogglePush(bool enabled)
         {
-            if (enabled)
-            {
-                AppSettings.AddOrUpdateValue(_allowPushKey, enabled);
-
-                return;
-            }
-
-            AppSettings.Remove(_allowPushKey);
+            AppSettings.AddOrUpdateValue(_allowPushKey, enabled);
         }
     }
 }

@@ -39,7 +39,8 @@ namespace Gartetro.Tests
         {
             Assert.Equal(Color.FromHex("FF00AA"), "# F0 A".GetColorFromHex(Color.Transparent));
             Assert.Equal(Color.FromRgb(0x12, 0x34, 0x56), "#123456".GetColorFromHex(Color.Transparent));
-            Assert.Equal(Color.Red, "#FF123456".GetColorFromHex(Color.Red));
+            Assert.Equal(Color.FromRgba(0x12, 0x34, 0x56, 0x80), "#80123456".GetColorFromHex(Color.Red));
+            Assert.Equal(Color.Red, "#12345".GetColorFromHex(Color.Red));
             Assert.Equal(Color.Red, ((string)null).GetColorFromHex(Color.Red));
             Assert.Equal("#FFFF0000", ColorUtility.GetHexFromColor(Color.Red));
         }

@@ -118,12 +118,12 @@ namespace Gartetro.Tests
             {
                 var launcher = TestApp.Launch(assetsDirectory: server.AssetsDirectory);
 
-                string screen = launcher.Run("js basic AppReady {\"statusBar\":{\"background\":\"#FF0000\",\"text\":\"#000000\"}}");
+                string screen = launcher.Run("js basic AppReady {\"statusBar\":{\"background\":\"#FF123456\",\"text\":\"#000000\"}}");
                 Assert.True(GartetroApplication.Current.ApplicationEvents.IsAppReady);
                 Assert.Contains("status bar: #FF1976D2, light content", screen);
 
                 server.Start();
-                Assert.Contains("status bar: #FFFF0000, dark content", launcher.Run("button try to reload"));
+                Assert.Contains("status bar: #FF123456, dark content", launcher.Run("button try to reload"));
 
                 server.Dispose();
                 Assert.Contains("status bar: #FF1976D2, light content", launcher.Run("tap " + server.Url + "gone"));

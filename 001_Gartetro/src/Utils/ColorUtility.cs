@@ -7,7 +7,7 @@ namespace Gartetro.Utils
     public static class ColorUtility
     {
         /// <summary>
-        /// Returns defaultColor for null or blank input, any length other than 3 or 6 digits, or a
+        /// Returns defaultColor for null or blank input, any length other than 3, 6 or 8 digits, or a
         /// parse failure.
         /// </summary>
         public static Color GetColorFromHex(this string hexColor, Color defaultColor)
@@ -30,9 +30,8 @@ namespace Gartetro.Utils
                         hexColor = string.Format("{0}{0}{1}{1}{2}{2}", hexColor[0], hexColor[1], hexColor[2]);
                     }
 
-                    // Only six digits are parsed. An eight-digit ARGB value falls through to
-                    // defaultColor.
-                    if (hexColor.Length == 6)
+                    // Six digits are RGB, eight are ARGB. Sample: "FF123456" is opaque 123456.
+                    if (hexColor.Length == 6 || hexColor.Length == 8)
                     {
                         return Color.FromHex(hexColor);
                     }

@@ -144,6 +144,12 @@ namespace Gartetro.Tests
                 screen = launcher.Run("exitfullscreen");
                 Assert.DoesNotContain("modal:", screen);
                 Assert.Contains("orientation: Unspecified", screen);
+
+                launcher.Run("fullscreen");
+                screen = launcher.Run("back");
+                Assert.DoesNotContain("modal:", screen);
+                Assert.Contains("orientation: Unspecified", screen);
+                Assert.False(GartetroApplication.Current.ApplicationEvents.IsAppInBackground);
             }
         }
 

@@ -68,7 +68,8 @@ namespace AndroidHost
                     Device.MainLooper.RunPending();
                     return $"result: {result ?? "undefined"}\n{Screen()}";
                 case "back":
-                    if (!Page.SendBackButtonPressed())
+                    // The top modal page, such as full screen video, takes the back button first.
+                    if (!(Page.Navigation.ModalStack.LastOrDefault() ?? Page).SendBackButtonPressed())
                     {
                         Device.Pause();
                     }

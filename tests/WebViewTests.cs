@@ -124,6 +124,8 @@ namespace Gartetro.Tests
 
                 server.Start();
                 Assert.Contains("status bar: #FF123456, dark content", launcher.Run("button try to reload"));
+                // An unreadable colour gives the configured one.
+                Assert.Contains("status bar: #FF1976D2, light content", launcher.Run("js basic AppReady {\"statusBar\":{\"background\":\"not-a-colour\",\"text\":\"#FFF\"}}"));
 
                 server.Dispose();
                 Assert.Contains("status bar: #FF1976D2, light content", launcher.Run("tap " + server.Url + "gone"));

@@ -9,12 +9,14 @@ namespace Gartetro.Droid
 {
     /// <summary>
     /// Colours the running activity's status bar. Dark content asks for dark status bar icons.
+    /// Transparent, a colour the page gave unreadably, gives the configured background.
     /// </summary>
     public class AppVisuals : IAppVisuals
     {
         public void SetStatusBarBackground(Color color, ApplicationConfiguration applicationConfiguration)
         {
-            GartetroMainActivity.Instance.Window.SetStatusBarColor(color.ToAndroid());
+            Color background = color == Color.Transparent ? applicationConfiguration.StatusBarBackgroundColor : color;
+            GartetroMainActivity.Instance.Window.SetStatusBarColor(background.ToAndroid());
         }
 
         public void SetStatusBarText(Color color, ApplicationConfiguration applicationConfiguration)

@@ -172,7 +172,19 @@ namespace Gartetro.Tests
                 Assert.Equal("application/pdf", opened.Type);
                 Assert.Equal("session=abc", server.LastCookie);
                 Assert.Equal("%PDF-1.4 report", File.ReadAllText(new Uri(opened.DataString).LocalPath));
-                Assert.EndsWith("report.pdf", opened.DataString);
+                Assert.EndsWith("/report.pdf", opened.DataString);
+
+                // Without prefetch the name and type come from the headers.
+                File.Delete(new Uri(opened.DataString).LocalPath);
+                _ = Gartetro.Utils.FileUtility.OpenExternalFileWithoutPrefetch($"{server.Url}report.pdf", null);
+                for (int i = 0; i < 50 && launcher.Device.StartedIntents.Count(x => x.Type != null) < 2; i++)
+                {
+                    launcher.Run("screen");
+                }
+                opened = launcher.Device.StartedIntents.Last(x => x.Type != null);
+                Assert.Equal("application/pdf", opened.Type);
+                Assert.EndsWith("/report.pdf", opened.DataString);
+                Assert.True(File.Exists(new Uri(opened.DataString).LocalPath));
             }
         }
     }

@@ -195,7 +195,7 @@ namespace Gartetro.Droid
             public void OnDownloadStart(string url, string userAgent, string contentDisposition, string mimetype, long contentLength)
             {
                 var headers = new Dictionary<string, string> { { "Content-Disposition", contentDisposition } };
-                string fileName = contentDisposition == null ? null : HttpUtility.GetContentDisposition(headers)?.FileName?.Trim('"');
+                string fileName = contentDisposition == null ? null : HttpUtility.GetContentDisposition(headers)?.FileName;
                 Utils.FileUtility.OpenExternalFile(url, fileName, Utils.FileUtility.GetCookiesForUrl(url), mimetype, contentLength >= 0 ? contentLength : (long?)null);
             }
         }

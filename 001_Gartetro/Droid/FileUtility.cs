@@ -25,7 +25,8 @@ namespace Gartetro.Droid
             }
 
             GartetroMainActivity activity = GartetroMainActivity.Instance;
-            string fileName = task.FileName ?? Path.GetFileName(new Uri(task.Url).LocalPath);
+            // Both download paths hand the Content-Disposition name on as given, quotes and all.
+            string fileName = task.FileName?.Trim('"') ?? Path.GetFileName(new Uri(task.Url).LocalPath);
             var file = new Java.IO.File(activity.CacheDir, fileName);
             File.WriteAllBytes(file.AbsolutePath, content);
 

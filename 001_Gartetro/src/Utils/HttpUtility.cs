@@ -129,7 +129,7 @@ namespace Gartetro.Utils
             HttpResponseMessage response = await GetResponse(uri, HttpMethod.Head, request);
             if (response.IsSuccessStatusCode)
             {
-                foreach (var kvp in response.Headers)
+                foreach (var kvp in response.Headers.Concat(response.Content.Headers))
                 {
                     headers.Add(kvp.Key, kvp.Value.FirstOrDefault());
                 }

@@ -162,13 +162,18 @@ namespace Gartetro.Tests
             {
                 var launcher = TestApp.Launch(assetsDirectory: server.AssetsDirectory);
 
-                launcher.Run($"tap {server.Url}report.pdf");
-                for (int i = 0; i < 50 && !launcher.Device.StartedIntents.Any(x => x.Type != null); i++)
+                // Waits until count files have been opened; returns every opened file.
+                Android.Content.Intent[] OpenedFiles(int count)
                 {
-                    launcher.Run("screen");
+                    for (int i = 0; i < 50 && launcher.Device.StartedIntents.Count(x => x.Type != null) < count; i++)
+                    {
+                        launcher.Run("screen");
+                    }
+                    return launcher.Device.StartedIntents.Where(x => x.Type != null).ToArray();
                 }
 
-                var opened = launcher.Device.StartedIntents.Single(x => x.Type != null);
+                launcher.Run($"tap {server.Url}report.pdf");
+                var opened = OpenedFiles(1).Single();
                 Assert.Equal("application/pdf", opened.Type);
                 Assert.Equal("session=abc", server.LastCookie);
                 Assert.Equal("%PDF-1.4 report", File.ReadAllText(new Uri(opened.DataString).LocalPath));
@@ -177,11 +182,7 @@ namespace Gartetro.Tests
                 // Without prefetch the name and type come from the headers.
                 File.Delete(new Uri(opened.DataString).LocalPath);
                 _ = Gartetro.Utils.FileUtility.OpenExternalFileWithoutPrefetch($"{server.Url}report.pdf", null);
-                for (int i = 0; i < 50 && launcher.Device.StartedIntents.Count(x => x.Type != null) < 2; i++)
-                {
-                    launcher.Run("screen");
-                }
-                opened = launcher.Device.StartedIntents.Last(x => x.Type != null);
+                opened = OpenedFiles(2).Last();
                 Assert.Equal("application/pdf", opened.Type);
                 Assert.EndsWith("/report.pdf", opened.DataString);
                 Assert.True(File.Exists(new Uri(opened.DataString).LocalPath));

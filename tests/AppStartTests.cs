@@ -82,19 +82,24 @@ namespace Gartetro.Tests
         public void ScannerDecodesAnAllowedFormatAndCancelCloses()
         {
             var launcher = TestApp.Launch();
+            var callerModal = new ContentPage();
+            launcher.Page.Navigation.PushModalAsync(callerModal);
             var scanner = ScannerUtility.CreateBarcodeScanner(new[] { "code_128_reader" });
-            string scanned = null;
-            scanner.OnScanResult += (s, result) => scanned = result.Text;
+            var scanned = new System.Collections.Generic.List<string>();
+            scanner.OnScanResult += (s, result) => scanned.Add(result.Text);
             scanner.Show();
             launcher.Run("screen");
 
-            var scannerPage = (ZXingScannerPage)((NavigationPage)launcher.Page.Navigation.ModalStack.Single()).CurrentPage;
+            var scannerPage = (ZXingScannerPage)((NavigationPage)launcher.Page.Navigation.ModalStack.Last()).CurrentPage;
             Assert.Null(scannerPage.ProcessFrame(Frame(BarcodeFormat.QR_CODE, "not allowed"), 300, 300));
-            Assert.NotNull(scannerPage.ProcessFrame(Frame(BarcodeFormat.CODE_128, "SKU-42"), 300, 300));
+            // The camera sees the code again before the page has closed: one result, one pop.
+            scannerPage.ProcessFrame(Frame(BarcodeFormat.CODE_128, "SKU-42"), 300, 300);
+            scannerPage.ProcessFrame(Frame(BarcodeFormat.CODE_128, "SKU-42"), 300, 300);
             launcher.Run("screen");
 
-            Assert.Equal("SKU-42", scanned);
-            Assert.Empty(launcher.Page.Navigation.ModalStack);
+            Assert.Equal(new[] { "SKU-42" }, scanned);
+            Assert.Same(callerModal, launcher.Page.Navigation.ModalStack.Single());
+            launcher.Page.Navigation.PopModalAsync();
 
             var cancelled = ScannerUtility.CreateBarcodeScanner();
             bool wasCancelled = false;

@@ -63,10 +63,12 @@ namespace Gartetro.Utils
             // Bind to result event
             _scannerPage.OnScanResult += (result) =>
             {
-                // Once cancel has started, any scan result that arrives late is dropped, so
-                // callers never see both events.
+                // Once cancel or a first result has started closing the page, any scan result
+                // that arrives late is dropped, so callers see one event and the page is popped once.
                 if (!_isCancelling)
                 {
+                    _isCancelling = true;
+
                     // Remove only queues work on the main thread, so the event below can fire
                     // before the page has actually been popped.
                     Remove();

@@ -186,6 +186,19 @@ namespace Gartetro.Tests
                 Assert.Equal("application/pdf", opened.Type);
                 Assert.EndsWith("/report.pdf", opened.DataString);
                 Assert.True(File.Exists(new Uri(opened.DataString).LocalPath));
+
+                // A server that can't be reached opens nothing and ends the download quietly.
+                using (var down = new TestServer(start: false))
+                {
+                    var failed = Gartetro.Utils.FileUtility.OpenExternalFileWithoutPrefetch($"{down.Url}report.pdf", null);
+                    for (int i = 0; i < 50 && !failed.IsCompleted; i++)
+                    {
+                        launcher.Run("screen");
+                    }
+                    launcher.Run("screen");
+                    Assert.Null(failed.Exception);
+                    Assert.Equal(2, launcher.Device.StartedIntents.Count(x => x.Type != null));
+                }
             }
         }
     }

@@ -60,7 +60,13 @@ namespace Gartetro.Utils
                     }
 
                     // Most HTTP client methods support CancellationToken so you always have the option to cancel the task.
-                    var response = await client.SendAsync(request);
+                    HttpResponseMessage response;
+                    try {
+                        response = await client.SendAsync(request);
+                    } catch (Exception ex) {
+                        Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                        return null;
+                    }
 
                     if (response?.Content != null && response?.StatusCode == System.Net.HttpStatusCode.OK)
                     {
@@ -127,7 +133,7 @@ namespace Gartetro.Utils
             var headers = new Dictionary<string, string>();
             // We want to create the request and send it in the same call.
             HttpResponseMessage response = await GetResponse(uri, HttpMethod.Head, request);
-            if (response.IsSuccessStatusCode)
+            if (response?.IsSuccessStatusCode == true)
             {
                 foreach (var kvp in response.Headers.Concat(response.Content.Headers))
                 {

@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Gartetro;
 using Gartetro.Core;
+using Gartetro.Core.Extensions;
 using Gartetro.Models;
 using Gartetro.Utils;
 using Plugin.Settings;
@@ -64,6 +66,22 @@ namespace Gartetro.Tests
             Assert.Equal((1.5).ToString() + " KB", FileUtility.BytesToString(1536));
             Assert.Equal("1 MB", FileUtility.BytesToString(1048576));
             Assert.Equal("-2 KB", FileUtility.BytesToString(-2048));
+        }
+
+        [Fact]
+        public void DatesAreIso8601WhateverTheCulture()
+        {
+            var date = new DateTimeOffset(2024, 1, 5, 9, 30, 0, TimeSpan.FromHours(1));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+                Assert.Equal("2024-01-05T09:30:00+01:00", date.ToUnifiedString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

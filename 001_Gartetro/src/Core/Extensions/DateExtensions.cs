@@ -22,8 +22,9 @@ namespace Gartetro.Core.Extensions
         {
             if (dateTimeOffset.HasValue)
             {
-                // The colons are escaped so that culture time separators cannot replace them.
-                return dateTimeOffset.Value.ToString(@"yyyy-MM-ddTHH\:mm\:sszzz");
+                // The colons are escaped so that culture time separators cannot replace them, and
+                // the invariant culture keeps the Gregorian year whatever the device's calendar.
+                return dateTimeOffset.Value.ToString(@"yyyy-MM-ddTHH\:mm\:sszzz", System.Globalization.CultureInfo.InvariantCulture);
             }
             return null;
         }

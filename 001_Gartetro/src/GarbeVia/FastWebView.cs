@@ -221,7 +221,8 @@ namespace GarbeVia
 
 		/// <summary>
 		/// Sets a new message every 4 seconds while IsLoading stays true. Each round is a fresh
-		/// async void call, so the loop ends at the first check that finds loading over.
+		/// async void call, so the loop ends at the first check that finds loading over, and clears
+		/// ShowLoadingMessage so that the next load starts it again.
 		/// </summary>
 		private async void ShuffleLoadingMessage()
         {
@@ -230,6 +231,10 @@ namespace GarbeVia
 			if (IsLoading)
             {
 				ShuffleLoadingMessage();
+            }
+			else
+            {
+				ShowLoadingMessage = false;
             }
         }
 

@@ -91,12 +91,15 @@ namespace Gartetro.Utils
                 }
             }
 
-            HttpResponseMessage response = await client.GetAsync(uri);
-            if (response.IsSuccessStatusCode)
+            using (client)
+            using (HttpResponseMessage response = await client.GetAsync(uri))
             {
-                return await response.Content.ReadAsAsync<T>();
+                if (response.IsSuccessStatusCode)
+                {
+                    return await response.Content.ReadAsAsync<T>();
+                }
+                return default(T);
             }
-            return default(T);
         }
 
         public static T Get<T>(Uri uri, HttpUtilityRequest request)
@@ -119,13 +122,16 @@ namespace Gartetro.Utils
                 }
             }
 
-            HttpResponseMessage response = client.GetAsync(uri).Result;
-            statusCode = (int)response.StatusCode;
-            if (response.IsSuccessStatusCode)
+            using (client)
+            using (HttpResponseMessage response = client.GetAsync(uri).Result)
             {
-                return response.Content.ReadAsAsync<T>().Result;
+                statusCode = (int)response.StatusCode;
+                if (response.IsSuccessStatusCode)
+                {
+                    return response.Content.ReadAsAsync<T>().Result;
+                }
+                return default(T);
             }
-            return default(T);
         }
 
         public static async Task<Dictionary<string, string>> GetHeadersAsync(Uri uri, HttpUtilityRequest request)

@@ -93,7 +93,7 @@ namespace Gartetro.Tests
             var scannerPage = (ZXingScannerPage)((NavigationPage)launcher.Page.Navigation.ModalStack.Last()).CurrentPage;
             Assert.Null(scannerPage.ProcessFrame(Frame(BarcodeFormat.QR_CODE, "not allowed"), 300, 300));
             // The camera sees the code again before the page has closed: one result, one pop.
-            scannerPage.ProcessFrame(Frame(BarcodeFormat.CODE_128, "SKU-42"), 300, 300);
+            Assert.NotNull(scannerPage.ProcessFrame(Frame(BarcodeFormat.CODE_128, "SKU-42"), 300, 300));
             scannerPage.ProcessFrame(Frame(BarcodeFormat.CODE_128, "SKU-42"), 300, 300);
             launcher.Run("screen");
 
